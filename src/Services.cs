@@ -11,6 +11,8 @@ namespace Services
 
         File = 2,
 
-        Nortefen = 3
+        Nortefen = 3,
+
+        Json = 4
     }
 }

@@ -12,6 +12,7 @@ using System.ServiceModel.Web;
 using System.Text;
 using System.Xml.Linq;
 using Google.Services;
+using RestSharp;
 using RalvoTo;
 
 namespace Services
@@ -221,6 +222,7 @@ namespace Services
             }
             catch (Exception ex)
             {
+                Response = Response ?? new CarrierInfoResponse();
                 Response.Success = false;
                 Response.Exception = String.Format("Exception message: {0}, StackTrace: {1}", ex.Message, ex.ToString());
             }
@@ -466,7 +468,7 @@ namespace Services
 						{
 							// Try with GeoNames zipcode API
 
-							RestSharp.RestClient geoNamesClient = new RestSharp.RestClient("http://api.geonames.org/postalCodeSearch");
+							RestSharp.RestClient geoNamesClient = new RestSharp.RestClient(System.Configuration.ConfigurationManager.AppSettings["GeoNamesUrl"] ?? "http://api.geonames.org/postalCodeSearch");
 
 							RestSharp.RestRequest geoNamesrequest = new RestSharp.RestRequest();
 							geoNamesrequest.Method = RestSharp.Method.Get;
@@ -733,7 +735,7 @@ namespace Services
 
 				try
 				{
-					using (SqlConnection conn = new SqlConnection("Server=db.example;Database=Nortefen_Services;User Id=DB_USER;Password=DB_PASSWORD;"))
+					using (SqlConnection conn = new SqlConnection(System.Configuration.ConfigurationManager.AppSettings["ConnectionStringServices"] ?? "Server=db.example;Database=Nortefen_Services;User Id=DB_USER;Password=DB_PASSWORD;"))
 					{
 						conn.Open();
 
@@ -773,7 +775,7 @@ namespace Services
 						{
 							if (serviceActivated)
 							{
-								RestSharp.RestClient smsClient = new RestSharp.RestClient("https://api.46elks.com/a1/sms");
+								RestSharp.RestClient smsClient = new RestSharp.RestClient(System.Configuration.ConfigurationManager.AppSettings["46elksUrl"] ?? "https://api.46elks.com/a1/sms");
 
 								RestSharp.RestRequest smsrequest = new RestSharp.RestRequest();
 								smsrequest.Method = RestSharp.Method.Post;
@@ -957,7 +959,7 @@ namespace Services
 
 					try
 					{
-						using (SqlConnection conn = new SqlConnection("Server=db.example;Database=Nortefen_Services;User Id=DB_USER;Password=DB_PASSWORD;"))
+						using (SqlConnection conn = new SqlConnection(System.Configuration.ConfigurationManager.AppSettings["ConnectionStringServices"] ?? "Server=db.example;Database=Nortefen_Services;User Id=DB_USER;Password=DB_PASSWORD;"))
 						{
 							conn.Open();
 

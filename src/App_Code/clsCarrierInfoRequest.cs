@@ -20,7 +20,10 @@ namespace RalvoTo
         public String CarrierSuiteID { get; set; }
         public String LicenseID { get; set; }
         public RequestType RequestType { get; set; }
+        [XmlIgnore]
         public Dictionary<string, string> Data { get; set; }
+        [XmlArray("Data")]
+        public DataItem[] DataItems { get { return Data.Select(d => new DataItem { Key = d.Key, Value = d.Value }).ToArray(); } set { } }
 
         public CarrierInfoRequest() { Data = new Dictionary<string, string>(); }
 
@@ -164,6 +167,9 @@ namespace RalvoTo
                     {
                         cmd.CommandType = CommandType.StoredProcedure;
                         cmd.Parameters.AddWithValue("@Data", ToXml());
+                        cs.Data.Add("ServicePoints", cmd.ExecuteScalar()?.ToString() ?? "");
+                        cs.RequestType = this.RequestType;
+                        cs.Success = true;
                     }
                 }
                 catch (Exception ex)
@@ -186,7 +192,7 @@ namespace RalvoTo
             
             StringWriter oStringWriter = new StringWriter();
             oXmlSerializer.Serialize(oStringWriter, this);
-            return oString;
+            return oStringWriter.ToString();
         }
 
         private string GenerateServicePointObject(List<NearbyServicePoint> servicePoints, string countryCode)
@@ -486,7 +492,7 @@ namespace RalvoTo
 
         private async System.Threading.Tasks.Task<JObject> PerformDHLRequest()
         {
-            string URL = "https://api.freight-logistics.dhl.com/servicepointlocatorapi/v1";
+            string URL = (System.Configuration.ConfigurationManager.AppSettings["DHLServicePointUrl"] ?? "https://api.freight-logistics.dhl.com/servicepointlocatorapi/v1");
 
             // Define SelectionContext and SelectedServicePoint id
             string selectedServicePoint = SafeAccess(Data, "sp_routingcode");
@@ -539,7 +545,7 @@ namespace RalvoTo
         {
 
 
-            string URL = "https://api2.postnord.com/rest/businesslocation/v5/servicepoints/";
+            string URL = (System.Configuration.ConfigurationManager.AppSettings["PostNordUrl"] ?? "https://api2.postnord.com/rest/businesslocation/v5/servicepoints/");
             // Define SelectionContext and SelectedServicePoint id
             string selectedServicePoint = SafeAccess(Data, "sp_routingcode");
 
@@ -564,7 +570,7 @@ namespace RalvoTo
             string respData = "";
             try
             {
-                string URL = "https://api.bring.com/pickuppoint/api/pickuppoint/" + Uri.EscapeDataString(SafeAccess(Data, "CountryCode")) + "/";
+                string URL = (System.Configuration.ConfigurationManager.AppSettings["BringUrl"] ?? "https://api.bring.com/pickuppoint/api/pickuppoint/") + Uri.EscapeDataString(SafeAccess(Data, "CountryCode")) + "/";
                 // Define SelectionContext and SelectedServicePoint id
                 string selectedServicePoint = SafeAccess(Data, "sp_routingcode");
 

@@ -902,6 +902,229 @@ namespace RalvoTo.DHLToolBoxPickup
         }
     }
 
+    [GeneratedCode("System.Xml", "4.8.9032.0")]
+    [Serializable]
+    [DebuggerStepThrough]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [XmlType(Namespace = "http://scxgxtt.phx-dc.dhl.com/euExpressRateBook/PickUpRequest")]
+    public class docTypeRef_DimensionsType : INotifyPropertyChanged
+    {
+
+        private decimal lengthField;
+
+        private decimal widthField;
+
+        private decimal heightField;
+
+        [XmlElement(Form = System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public decimal Length
+        {
+            get
+            {
+                return this.lengthField;
+            }
+            set
+            {
+                this.lengthField = value;
+                this.RaisePropertyChanged("Length");
+            }
+        }
+
+        [XmlElement(Form = System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public decimal Width
+        {
+            get
+            {
+                return this.widthField;
+            }
+            set
+            {
+                this.widthField = value;
+                this.RaisePropertyChanged("Width");
+            }
+        }
+
+        [XmlElement(Form = System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public decimal Height
+        {
+            get
+            {
+                return this.heightField;
+            }
+            set
+            {
+                this.heightField = value;
+                this.RaisePropertyChanged("Height");
+            }
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        protected void RaisePropertyChanged(string propertyName)
+        {
+            PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
+            if ((propertyChanged != null))
+            {
+                propertyChanged(this, new PropertyChangedEventArgs(propertyName));
+            }
+        }
+    }
+
+    [GeneratedCode("System.Xml", "4.8.9032.0")]
+    [Serializable]
+    [DebuggerStepThrough]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [XmlType(Namespace = "http://scxgxtt.phx-dc.dhl.com/euExpressRateBook/PickUpRequest")]
+    public class docTypeRef_ClientDetailType2 : INotifyPropertyChanged
+    {
+
+        private string ssoField;
+
+        private string plantField;
+
+        [XmlElement(Form = System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public string sso
+        {
+            get
+            {
+                return this.ssoField;
+            }
+            set
+            {
+                this.ssoField = value;
+                this.RaisePropertyChanged("sso");
+            }
+        }
+
+        [XmlElement(Form = System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public string plant
+        {
+            get
+            {
+                return this.plantField;
+            }
+            set
+            {
+                this.plantField = value;
+                this.RaisePropertyChanged("plant");
+            }
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        protected void RaisePropertyChanged(string propertyName)
+        {
+            PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
+            if ((propertyChanged != null))
+            {
+                propertyChanged(this, new PropertyChangedEventArgs(propertyName));
+            }
+        }
+    }
+
+    [GeneratedCode("System.Xml", "4.8.9032.0")]
+    [Serializable]
+    [DebuggerStepThrough]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [XmlType(Namespace = "http://scxgxtt.phx-dc.dhl.com/euExpressRateBook/PickUpRequest")]
+    public class docTypeRef_NotificationType2 : INotifyPropertyChanged
+    {
+
+        private string messageField;
+
+        private string codeField;
+
+        [XmlElement(Form = System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public string Message
+        {
+            get
+            {
+                return this.messageField;
+            }
+            set
+            {
+                this.messageField = value;
+                this.RaisePropertyChanged("Message");
+            }
+        }
+
+        [XmlAttribute]
+        public string code
+        {
+            get
+            {
+                return this.codeField;
+            }
+            set
+            {
+                this.codeField = value;
+                this.RaisePropertyChanged("code");
+            }
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        protected void RaisePropertyChanged(string propertyName)
+        {
+            PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
+            if ((propertyChanged != null))
+            {
+                propertyChanged(this, new PropertyChangedEventArgs(propertyName));
+            }
+        }
+    }
+
+    [GeneratedCode("System.Xml", "4.8.9032.0")]
+    [Serializable]
+    [XmlType(Namespace = "http://scxgxtt.phx-dc.dhl.com/euExpressRateBook/PickUpRequest")]
+    public enum ShipmentPaymentType
+    {
+        S,
+        R,
+        T,
+    }
+
+    [GeneratedCode("System.Xml", "4.8.9032.0")]
+    [Serializable]
+    [XmlType(Namespace = "http://scxgxtt.phx-dc.dhl.com/euExpressRateBook/PickUpRequest")]
+    public enum UnitOfMeasurement
+    {
+        SI,
+        SU,
+    }
+
+    [GeneratedCode("System.ServiceModel", "4.0.0.0")]
+    [ServiceContract(Namespace = "http://scxgxtt.phx-dc.dhl.com/euExpressRateBook/PickUpRequest", ConfigurationName = "DHLToolBoxPickup.PickUpRequest_PortType")]
+    public interface PickUpRequest_PortType
+    {
+
+        [OperationContract(Action = "euExpressRateBook_providerServices_PickUpRequest_Binder_PickUpRequest", ReplyAction = "*")]
+        [XmlSerializerFormat(SupportFaults = true)]
+        PickUpRequestResponse PickUpRequest(PickUpRequestRequest request);
+
+        [OperationContract(Action = "euExpressRateBook_providerServices_PickUpRequest_Binder_PickUpRequest", ReplyAction = "*")]
+        Task<PickUpRequestResponse> PickUpRequestAsync(PickUpRequestRequest request);
+    }
+
+    [MessageContract(WrapperName = "PickUpRequest", WrapperNamespace = "http://scxgxtt.phx-dc.dhl.com/euExpressRateBook/PickUpRequest", IsWrapped = true)]
+    [DebuggerStepThrough]
+    [GeneratedCode("System.ServiceModel", "4.0.0.0")]
+    public class PickUpRequestRequest
+    {
+
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace = "http://scxgxtt.phx-dc.dhl.com/euExpressRateBook/PickUpRequest", Order = 0)]
+        [XmlElement(Form = System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public string MessageId;
+
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace = "http://scxgxtt.phx-dc.dhl.com/euExpressRateBook/PickUpRequest", Order = 1)]
+        [XmlElement(Form = System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public docTypeRef_ClientDetailType2 ClientDetail;
+
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace = "http://scxgxtt.phx-dc.dhl.com/euExpressRateBook/PickUpRequest", Order = 2)]
+        [XmlElement(Form = System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public docTypeRef_PickUpShipmentType PickUpShipment;
+    }
+
     [MessageContract(WrapperName = "PickUpResponse", WrapperNamespace = "http://scxgxtt.phx-dc.dhl.com/euExpressRateBook/PickUpResponse", IsWrapped = true)]
     [DebuggerStepThrough]
     [GeneratedCode("System.ServiceModel", "4.0.0.0")]

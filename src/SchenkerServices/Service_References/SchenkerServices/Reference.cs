@@ -61,4 +61,39 @@ namespace RalvoTo.SchenkerServices {
         [System.ServiceModel.OperationContractAttribute(Action="http://privpakservices.schenker.nu/test", ReplyAction="*")]
         System.Threading.Tasks.Task testAsync();
     }
+    
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://privpakservices.schenker.nu/")]
+    public partial class CollectionPoint {
+        
+        public string CpointID { get; set; }
+        
+        public string DisplayName { get; set; }
+        
+        public string AddressLine1 { get; set; }
+        
+        public string PostCode { get; set; }
+        
+        public string City { get; set; }
+        
+        public string CountryCode { get; set; }
+    }
+    
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://privpakservices.schenker.nu/")]
+    public partial class package {
+    }
+    
+    public partial class packageservicesSoapClient : System.ServiceModel.ClientBase<packageservicesSoap> {
+        
+        public packageservicesSoapClient(string endpointConfigurationName) : 
+                base(endpointConfigurationName) {
+        }
+        
+        public CollectionPoint[] SearchCollectionPoint(long customerID, string key, string serviceID, int paramID, string address, string postcode, string city, int maxhits) {
+            return base.Channel.SearchCollectionPoint(customerID, key, serviceID, paramID, address, postcode, city, maxhits);
+        }
+        
+        public CollectionPoint[] GetCollectionPointInfo(long customerID, string key, string serviceID, string cpointID) {
+            return base.Channel.GetCollectionPointInfo(customerID, key, serviceID, cpointID);
+        }
+    }
 }
