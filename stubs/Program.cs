@@ -16,7 +16,7 @@ carriers.Run();
 
 namespace Stubs
 {
-	// Appends one line a write to a file, so that a run can see what reached the stand-in.
+	// Appends one line a call to a file, begun anew at each start, so that a run can see what reached the stand-in.
 	public class Journal
 	{
 		static readonly System.Text.Json.JsonSerializerOptions Options = new System.Text.Json.JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
@@ -24,7 +24,7 @@ namespace Stubs
 		readonly string path;
 		readonly object gate = new object();
 
-		public Journal(string path) { this.path = path; }
+		public Journal(string path) { this.path = path; File.WriteAllText(path, ""); }
 
 		public void Write(string what, object details)
 		{
