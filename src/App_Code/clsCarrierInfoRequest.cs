@@ -492,7 +492,7 @@ namespace RalvoTo
 
         private async System.Threading.Tasks.Task<JObject> PerformDHLRequest()
         {
-            string URL = (System.Configuration.ConfigurationManager.AppSettings["DHLServicePointUrl"] ?? "https://api.freight-logistics.dhl.com/servicepointlocatorapi/v1");
+            string URL = System.Configuration.ConfigurationManager.AppSettings["DHLServicePointUrl"] ?? "https://api.freight-logistics.dhl.com/servicepointlocatorapi/v1";
 
             // Define SelectionContext and SelectedServicePoint id
             string selectedServicePoint = SafeAccess(Data, "sp_routingcode");
@@ -545,7 +545,7 @@ namespace RalvoTo
         {
 
 
-            string URL = (System.Configuration.ConfigurationManager.AppSettings["PostNordUrl"] ?? "https://api2.postnord.com/rest/businesslocation/v5/servicepoints/");
+            string URL = System.Configuration.ConfigurationManager.AppSettings["PostNordUrl"] ?? "https://api2.postnord.com/rest/businesslocation/v5/servicepoints/";
             // Define SelectionContext and SelectedServicePoint id
             string selectedServicePoint = SafeAccess(Data, "sp_routingcode");
 

@@ -10,7 +10,7 @@ using System.Xml;
 
 namespace System.ServiceModel.Web
 {
-	public enum WebMessageBodyStyle { Bare, Wrapped, WrappedRequest, WrappedResponse }
+	public enum WebMessageBodyStyle { Bare, WrappedRequest }
 
 	public enum WebMessageFormat { Xml, Json }
 
