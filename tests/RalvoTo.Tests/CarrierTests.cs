@@ -65,18 +65,18 @@ namespace RalvoTo.Tests
 		}
 
 		[Theory]
-		[InlineData("DHL", "SE", "41120", "SE-41190", "SE-41190")]
-		[InlineData("POSTNORD", "SE", "21140", "SE-2310", "1550")]
-		[InlineData("BRING", "NO", "0660", "343434", "121212")]
-		[InlineData("DBSCH", "SE", "11330", "7311", "7311")]
-		public void GetCarrierInfoFindsServicePointsNearAnAddressAndById(string carrier, string country, string postalCode, string nearest, string id)
+		[InlineData("DHL", "SE", "41120", "SE-41190", "SE-11155", "SE-11155")]
+		[InlineData("POSTNORD", "SE", "21140", "SE-2310", "1550", "SE-1550")]
+		[InlineData("BRING", "NO", "0660", "343434", "121212", "121212")]
+		[InlineData("DBSCH", "SE", "11330", "7311", "7311", "7311")]
+		public void GetCarrierInfoFindsServicePointsNearAnAddressAndById(string carrier, string country, string postalCode, string nearest, string id, string routingCode)
 		{
 			var near = CarrierInfo($"{{\"CarrierSuiteID\":\"{carrier}\",\"RequestType\":0,\"Data\":{{\"CountryCode\":\"{country}\",\"PostalCode\":\"{postalCode}\",\"City\":\"X\",\"Street1\":\"Y 1\"}}}}");
 			Assert.Equal("true", Success(near));
 			Assert.Equal(nearest, RoutingCodes(near).First());
 
 			var byId = CarrierInfo($"{{\"CarrierSuiteID\":\"{carrier}\",\"RequestType\":0,\"Data\":{{\"CountryCode\":\"{country}\",\"sp_routingcode\":\"{id}\"}}}}");
-			Assert.Contains(id.Replace("1550", "SE-1550"), RoutingCodes(byId));
+			Assert.Equal(new[] { routingCode }, RoutingCodes(byId));
 		}
 
 		[Fact]
