@@ -34,8 +34,8 @@ namespace Google.Services
 
             using (var client = new HttpClient())
             {
-                var response = await client.GetAsync(URL);
-                return response.IsSuccessStatusCode ? await response.Content.ReadAsStringAsync() : "";
+                var response = await client.GetAsync(URL).ConfigureAwait(false);
+                return response.IsSuccessStatusCode ? await response.Content.ReadAsStringAsync().ConfigureAwait(false) : "";
             }
         }
 

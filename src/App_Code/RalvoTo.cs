@@ -54,7 +54,7 @@ namespace Services
 					newestSyncVersion = -1;
 					rootPath = Path.Combine(rootPath, "Base");
 
-					var tablePath = Path.ChangeExtension(Path.Combine(rootPath, tableName), "xml"); ;
+					var tablePath = Path.ChangeExtension(Path.Combine(rootPath, Path.GetFileName(tableName)), "xml"); ;
 					if (File.Exists(tablePath))
 						response = File.ReadAllText(tablePath, Encoding.GetEncoding("iso-8859-1"));
 				}
@@ -90,7 +90,7 @@ namespace Services
 						{ ErrorMessage = "You already have the latest sync for you version." }, HttpStatusCode.BadRequest);
 					}
 
-					rootPath = Path.ChangeExtension(Path.Combine(rootPath, availableSync, tableName), "xml");
+					rootPath = Path.ChangeExtension(Path.Combine(rootPath, availableSync, Path.GetFileName(tableName)), "xml");
 					response = File.ReadAllText(rootPath, Encoding.GetEncoding("iso-8859-1"));
 				}
 
@@ -962,6 +962,24 @@ namespace Services
 						using (SqlConnection conn = new SqlConnection(System.Configuration.ConfigurationManager.AppSettings["ConnectionStringServices"] ?? "Server=db.example;Database=Nortefen_Services;User Id=DB_USER;Password=DB_PASSWORD;"))
 						{
 							conn.Open();
+
+							using (SqlCommand cmd = new SqlCommand("APIServices_AuthenticateClient", conn))
+							{
+								cmd.CommandType = CommandType.StoredProcedure;
+								cmd.Parameters.AddWithValue("@ClientId", credentials.Item1);
+								cmd.Parameters.AddWithValue("@ClientSecret", credentials.Item2);
+								cmd.Parameters.AddWithValue("@ServiceName", "ClientPrint");
+								cmd.Parameters.Add(new SqlParameter("@CompanyId", SqlDbType.NVarChar, 50) { Direction = ParameterDirection.Output });
+								cmd.Parameters.Add(new SqlParameter("@ErrorMessage", SqlDbType.NVarChar, 50) { Direction = ParameterDirection.Output });
+								SqlParameter authenticatedParam = new SqlParameter("@Authenticated", SqlDbType.NVarChar, 50) { Direction = ParameterDirection.Output };
+								cmd.Parameters.Add(authenticatedParam);
+								cmd.Parameters.Add(new SqlParameter("@ServiceOk", SqlDbType.NVarChar, 50) { Direction = ParameterDirection.Output });
+
+								cmd.ExecuteNonQuery();
+
+								if (authenticatedParam.Value.ToString() != "1")
+									throw new WebFaultException(HttpStatusCode.Unauthorized);
+							}
 
 							json["success"] = true;
 

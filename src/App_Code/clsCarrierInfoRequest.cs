@@ -519,8 +519,8 @@ namespace RalvoTo
                     {
                         requestMessage.Headers.Add("client-key", System.Configuration.ConfigurationManager.AppSettings["DHLClientKey"].ToString());
                         requestMessage.Content = new StringContent(json, System.Text.Encoding.UTF8, "application/json");
-                        var response = await client.SendAsync(requestMessage);
-                        var read = JObject.Parse(await response.Content.ReadAsStringAsync());
+                        var response = await client.SendAsync(requestMessage).ConfigureAwait(false);
+                        var read = JObject.Parse(await response.Content.ReadAsStringAsync().ConfigureAwait(false));
                         return read;
                     }
 
@@ -533,8 +533,8 @@ namespace RalvoTo
                     using (var requestMessage = new HttpRequestMessage(HttpMethod.Get, URL))
                     {
                         requestMessage.Headers.Add("client-key", System.Configuration.ConfigurationManager.AppSettings["DHLClientKey"].ToString());
-                        var response = await client.SendAsync(requestMessage);
-                        var read = JObject.Parse(await response.Content.ReadAsStringAsync());
+                        var response = await client.SendAsync(requestMessage).ConfigureAwait(false);
+                        var read = JObject.Parse(await response.Content.ReadAsStringAsync().ConfigureAwait(false));
                         return read;
                     }
                 }
@@ -559,8 +559,8 @@ namespace RalvoTo
                 {
                     URL += "ids?apikey=" + System.Configuration.ConfigurationManager.AppSettings["PostNordAPIKey"] + "&returnType=json&ids=" + Uri.EscapeDataString(selectedServicePoint) + "&countryCode=" + Uri.EscapeDataString(SafeAccess(Data, "CountryCode"));
                 }
-                var response = await client.GetAsync(URL);
-                var read = JObject.Parse(await response.Content.ReadAsStringAsync());
+                var response = await client.GetAsync(URL).ConfigureAwait(false);
+                var read = JObject.Parse(await response.Content.ReadAsStringAsync().ConfigureAwait(false));
                 return read;
             }
         }
@@ -593,8 +593,8 @@ namespace RalvoTo
                     {
                         requestMessage.Headers.Add("X-MyBring-API-Uid", System.Configuration.ConfigurationManager.AppSettings["BringUserName"].ToString());
                         requestMessage.Headers.Add("X-MyBring-API-Key", System.Configuration.ConfigurationManager.AppSettings["BringAPIKey"].ToString());
-                        var response = await client.SendAsync(requestMessage);
-                        respData = await response.Content.ReadAsStringAsync();
+                        var response = await client.SendAsync(requestMessage).ConfigureAwait(false);
+                        respData = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
 
                         read = JObject.Parse(respData);
                     }

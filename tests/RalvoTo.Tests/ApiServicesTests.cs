@@ -61,6 +61,11 @@ namespace RalvoTo.Tests
 			var anonymous = service.Post("ApiPrintStatus", status.ToString());
 			Assert.Equal(HttpStatusCode.BadRequest, anonymous.StatusCode);
 			Assert.Equal("Unauthorized", (string)JObject.Parse(ServiceFixture.Text(anonymous))["response"]);
+
+			var wrongSecret = service.Post("ApiPrintStatus", status.ToString(), authorization: "shop-2:wrong");
+			Assert.Equal(HttpStatusCode.BadRequest, wrongSecret.StatusCode);
+			Assert.Equal("Unauthorized", (string)JObject.Parse(ServiceFixture.Text(wrongSecret))["response"]);
+			Assert.Single(ServiceFixture.Journal("sql-journal.log", instance));
 		}
 
 		static docTypeRef_NotificationType2[] PickUp(docTypeRef_PickUpShipmentType shipment, out string confirmation)
@@ -82,6 +87,12 @@ namespace RalvoTo.Tests
 			var notifications = PickUp(shipment, out string confirmation);
 			Assert.Equal("PRG20261211111221", confirmation);
 			Assert.Equal("0", Assert.Single(notifications).code);
+
+			// The asynchronous twin sends the same XML as PickUpRequest (Mono's client sends it at once and hands back no Task, so only the request is checked).
+			string messageId = Guid.NewGuid().ToString();
+			new PickUpRequest_PortTypeClient(new BasicHttpBinding(), new EndpointAddress("http://127.0.0.1:8090/PickUpRequest"))
+				.PickUpRequestAsync(new PickUpRequestRequest { MessageId = messageId, ClientDetail = new docTypeRef_ClientDetailType2 { sso = "ralvoto" }, PickUpShipment = shipment })?.Wait();
+			Assert.Single(ServiceFixture.Journal("carriers.log", messageId + "</MessageId><ClientDetail xmlns=\\\"\\\"><sso>ralvoto</sso>"));
 
 			shipment.Packages = null;
 			notifications = PickUp(shipment, out confirmation);

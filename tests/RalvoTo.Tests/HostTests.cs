@@ -36,6 +36,10 @@ namespace RalvoTo.Tests
 
 			string versioned = ServiceFixture.Text(service.Post("GetSyncDataTables", "{\"tableName\":\"tle_carriers\",\"lastDownloadedVersion\":\"2.1.0.2\",\"databaseName\":\"Nortefen\"}"));
 			Assert.StartsWith("<Response><SyncVersion>7</SyncVersion><Data><Table Name=\"tle_carriers\" Revision=\"7\">", versioned);
+
+			// A table name is read in the sync's own folder, never through a path into another.
+			Assert.Equal(ServiceFixture.Text(baseSync), ServiceFixture.Text(service.Post("GetSyncDataTables", "{\"tableName\":\"../2.1.0.3/tle_carriers\",\"baseSync\":true}")));
+			Assert.Equal(versioned, ServiceFixture.Text(service.Post("GetSyncDataTables", "{\"tableName\":\"../2.1.0.3/tle_carriers\",\"lastDownloadedVersion\":\"2.1.0.2\",\"databaseName\":\"Nortefen\"}")));
 		}
 
 		[Theory]

@@ -1103,6 +1103,7 @@ namespace RalvoTo.DHLToolBoxPickup
         PickUpRequestResponse PickUpRequest(PickUpRequestRequest request);
 
         [OperationContract(Action = "euExpressRateBook_providerServices_PickUpRequest_Binder_PickUpRequest", ReplyAction = "*")]
+        [XmlSerializerFormat(SupportFaults = true)]
         Task<PickUpRequestResponse> PickUpRequestAsync(PickUpRequestRequest request);
     }
 
