@@ -54,14 +54,14 @@ namespace Services
 					newestSyncVersion = -1;
 					rootPath = Path.Combine(rootPath, "Base");
 
-					var tablePath = Path.ChangeExtension(Path.Combine(rootPath, Path.GetFileName(tableName)), "xml"); ;
+					var tablePath = Path.ChangeExtension(Path.Combine(rootPath, Path.GetFileName(tableName)), "xml");
 					if (File.Exists(tablePath))
 						response = File.ReadAllText(tablePath, Encoding.GetEncoding("iso-8859-1"));
 				}
 				else
 				{
 					Version lastDownloadedDbVersion;
-					Version.TryParse(lastDownloadedVersion, out lastDownloadedDbVersion); ;
+					Version.TryParse(lastDownloadedVersion, out lastDownloadedDbVersion);
 					if (lastDownloadedDbVersion == null)
 					{
 						throw new WebFaultException<ErrorResponse>(new ErrorResponse()
@@ -539,7 +539,7 @@ namespace Services
 										cmd.Parameters.AddWithValue("@ZipCode", addresses[0].postal_code);
 										cmd.Parameters.AddWithValue("@City", addresses[0].postal_town ?? addresses[0].locality ?? addresses[0].administrative_area_level_3 ?? addresses[0].administrative_area_level_4 ??
 											addresses[0].administrative_area_level_5 ?? addresses[0].administrative_area_level_2 ?? addresses[0].sublocality);
-										cmd.Parameters.AddWithValue("@PoBox", (int)(addresses[0].post_box != null ? 1 : 0));
+										cmd.Parameters.AddWithValue("@PoBox", addresses[0].post_box != null ? 1 : 0);
 										cmd.Parameters.AddWithValue("@ZipCodeSource", "Google GeoCode");
 										cmd.Parameters.Add(new SqlParameter() { ParameterName = "@ZipCodeOutput", DbType = DbType.Xml, Direction = ParameterDirection.Output });
 

@@ -187,7 +187,6 @@ namespace RalvoTo
         private string ToXml()
         {
             XmlSerializer oXmlSerializer = new XmlSerializer(this.GetType());
-            string oString = "";
 
             
             StringWriter oStringWriter = new StringWriter();
